@@ -1,0 +1,43 @@
+using System.Drawing;
+using System.Windows.Forms;
+using Xunit;
+
+namespace TaskM.Tests {
+	// Drives the real form through the handlers that InitializeComponent wires.
+	class Driven : TaskM {
+		public void Mouse(int x, int y, bool down, bool up) {
+			Cursor.Position = new Point(x, y);
+			MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
+			if (down) { OnMouseDown(e); }
+			OnMouseMove(e);
+			if (up) { OnMouseUp(e); }
+		}
+	}
+
+	public class TaskMTests {
+		[Fact]
+		public void ShowingLoadsASmallBorderlessButton() {
+			using (TaskM f = new TaskM()) {
+				f.Show();
+				Assert.Equal(new Size(50, 50), f.Size);
+				Assert.Equal(Color.Lime, f.TransparencyKey);
+				Assert.NotNull(f.BackgroundImage);
+				Assert.Equal(FormBorderStyle.None, f.FormBorderStyle);
+				Assert.False(f.ShowInTaskbar);
+			}
+		}
+
+		[Fact]
+		public void DragMovesFormByCursorOffsetUntilReleased() {
+			using (Driven f = new Driven()) {
+				f.Show();
+				f.Location = new Point(200, 200);
+				f.Mouse(100, 100, true, false);
+				f.Mouse(130, 90, false, true);
+				Assert.Equal(new Point(230, 190), f.Location);
+				f.Mouse(160, 160, false, false);
+				Assert.Equal(new Point(230, 190), f.Location);
+			}
+		}
+	}
+}
