@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using Xunit;
@@ -11,6 +13,10 @@ namespace TaskM.Tests {
 			if (down) { OnMouseDown(e); }
 			OnMouseMove(e);
 			if (up) { OnMouseUp(e); }
+		}
+
+		public void Press() {
+			OnClick(EventArgs.Empty);
 		}
 	}
 
@@ -37,6 +43,15 @@ namespace TaskM.Tests {
 				Assert.Equal(new Point(230, 190), f.Location);
 				f.Mouse(160, 160, false, false);
 				Assert.Equal(new Point(230, 190), f.Location);
+			}
+		}
+
+		[Fact]
+		public void ClickPressesAltTabThroughUser32AndHoldsTwoSeconds() {
+			using (Driven f = new Driven()) {
+				Stopwatch watch = Stopwatch.StartNew();
+				f.Press();
+				Assert.True(watch.ElapsedMilliseconds >= 1990);
 			}
 		}
 	}
