@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -52,6 +54,24 @@ namespace TaskM.Tests {
 				Stopwatch watch = Stopwatch.StartNew();
 				f.Press();
 				Assert.True(watch.ElapsedMilliseconds >= 1990);
+			}
+		}
+
+		[Fact]
+		public void SecondCopyExitsWhileFirstRuns() {
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			ProcessStartInfo start = new ProcessStartInfo(Path.Combine(dir, "TaskM"), Path.Combine(dir, "TaskM.exe")) { UseShellExecute = false };
+			using (Process first = Process.Start(start)) {
+				try {
+					Thread.Sleep(2000);
+					using (Process second = Process.Start(start)) {
+						Assert.True(second.WaitForExit(20000));
+						Assert.Equal(0, second.ExitCode);
+					}
+					Assert.False(first.HasExited);
+				} finally {
+					first.Kill();
+				}
 			}
 		}
 	}
