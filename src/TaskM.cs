@@ -61,6 +61,7 @@ namespace TaskM {
 			// If the user clicks, switch open windows.
 			keybd_event(VK_MENU, 0, 0, 0);
 			keybd_event(VK_TAB, 0, 0, 0);
+			keybd_event(VK_TAB, 0, KEYEVENTF_KEYUP, 0);
 			// Alt stays down for two seconds so the window switcher remains open for a choice; the
 			// form does not respond meanwhile.
 			Thread.Sleep(2000);

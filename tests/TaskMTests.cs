@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -48,13 +49,24 @@ namespace TaskM.Tests {
 			}
 		}
 
+		[DllImport("libc")] static extern int dup(int fd);
+		[DllImport("libc")] static extern int dup2(int fd, int fd2);
+
 		[Fact]
 		public void ClickPressesAltTabThroughUser32AndHoldsTwoSeconds() {
-			using (Driven f = new Driven()) {
+			string log = Path.GetTempFileName();
+			using (Driven f = new Driven())
+			using (FileStream file = File.OpenWrite(log)) {
+				// The user32 stand-in tells each key on standard error: read it from the file.
+				int stderr = dup(2);
+				dup2((int)file.SafeFileHandle.DangerousGetHandle(), 2);
 				Stopwatch watch = Stopwatch.StartNew();
 				f.Press();
+				dup2(stderr, 2);
 				Assert.True(watch.ElapsedMilliseconds >= 1990);
 			}
+			// Tab is released at once, Alt after the hold: no key stays down.
+			Assert.Equal(new[] { "keybd_event: key 18 down", "keybd_event: key 9 down", "keybd_event: key 9 up", "keybd_event: key 18 up" }, File.ReadAllLines(log));
 		}
 
 		[Fact]
