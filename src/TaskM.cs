@@ -27,9 +27,8 @@ namespace TaskM {
 #region  Functions
 
 		private void TaskM_Load(object sender, EventArgs e) {
-			Color colorKey = Color.Lime;
 			// Lime pixels show through, shaping the button.
-			TransparencyKey = colorKey;
+			TransparencyKey = Color.Lime;
 			Size = new Size(50, 50);
 		}
 
